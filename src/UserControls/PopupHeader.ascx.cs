@@ -1,0 +1,11 @@
+using System.Web.UI.HtmlControls;
+
+public class UserControls_PopupHeader : System.Web.UI.UserControl
+{
+    protected HtmlGenericControl dvTopHeader;
+
+    public void HideTopHeader()
+    {
+        dvTopHeader.Visible = false;
+    }
+}
