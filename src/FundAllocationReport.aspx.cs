@@ -236,7 +236,8 @@ public class PaymentGateway_FundAllocationReport : FT.PaymentGateway.BasePage, S
                 }
 
                 double amount = 0;
-                if (e.Row.Cells[3].Text.Trim() != "")
+                // A null value is bound as "&nbsp;", so it counts as empty here and for the date.
+                if (e.Row.Cells[3].Text.Replace("&nbsp;", "").Trim() != "")
                 {
                     // The amount arrives in hundredths, e.g. "12345" becomes 123.45. It must be
                     // parsed before cell 3 is overwritten with the formatted value.
@@ -257,7 +258,7 @@ public class PaymentGateway_FundAllocationReport : FT.PaymentGateway.BasePage, S
 
                 e.Row.Cells[3].Text = amount.ToString("0.00");
                 e.Row.Cells[4].Text = e.Row.Cells[4].Text + "&nbsp;";
-                if (e.Row.Cells[5].Text.Trim() != "")
+                if (e.Row.Cells[5].Text.Replace("&nbsp;", "").Trim() != "")
                 {
                     e.Row.Cells[5].Text = Convert.ToDateTime(e.Row.Cells[5].Text).ToString("dd-MMM-yyyy hh:mm:ss tt");
                 }
@@ -317,8 +318,21 @@ public class PaymentGateway_FundAllocationReport : FT.PaymentGateway.BasePage, S
 
         }
 
-        catch (Exception)
+        catch (System.Threading.ThreadAbortException)
         {
+            // Response.End ends the page by this abort, which Mono at times leaves pending so the
+            // page goes on to render after the file. What follows the file is dropped.
+            Response.Flush();
+            Response.SuppressContent = true;
+        }
+        catch (Exception ex)
+        {
+            // A failed export is logged and paging is turned back on, and the page is shown again
+            // in place of a broken file.
+            Response.ClearHeaders();
+            Response.ClearContent();
+            grdFundTransfer.AllowPaging = true;
+            ErrorLog.WriteLog("FundAllocationReport.aspx", "imgbtnExcel_Click", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
         }
 
         finally
