@@ -178,8 +178,8 @@ public class PaymentGateway_FundAllocationReport : FT.PaymentGateway.BasePage, S
             // The day is padded and the month is not. For example, "5-3-2024" or "5/3/2024" gives
             // "3/05/2024".
             strDay = strDateTime.Substring(0, strDateTime.IndexOf("-")).PadLeft(2, '0');
-            int iTmpIndex = (strDateTime.LastIndexOf("-") - (strDateTime.IndexOf("-") + 1));
-            strMonth = strDateTime.Substring(strDateTime.IndexOf("-") + 1, iTmpIndex).ToUpper().Trim();
+            int iMonthLength = (strDateTime.LastIndexOf("-") - (strDateTime.IndexOf("-") + 1));
+            strMonth = strDateTime.Substring(strDateTime.IndexOf("-") + 1, iMonthLength).ToUpper().Trim();
 
             strYear = strDateTime.Substring(strDateTime.LastIndexOf("-") + 1);
 
